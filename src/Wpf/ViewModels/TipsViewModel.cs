@@ -8,7 +8,7 @@ using System.Reactive.Linq;
 using System.Threading;
 using DynamicData.Binding;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
 using Serilog;
@@ -23,7 +23,7 @@ using Clients.NGenius.Models;
 
 namespace Plugin.App.Wpf.ViewModels
 {
-    public class TipsViewModel : ReactiveObject, IRoutableViewModel
+    public partial class TipsViewModel : ReactiveObject, IRoutableViewModel
     {
         private CultureInfo _cultureInfo;
         private readonly CompositeDisposable _disposables;
@@ -33,13 +33,13 @@ namespace Plugin.App.Wpf.ViewModels
         private readonly IOrder _order;
         private readonly NGeniusConfiguration _configuration;
 
-        [Reactive] public IObservableCollection<ButtonData> Buttons { get; set; }
+        [Reactive] public partial IObservableCollection<ButtonData> Buttons { get; set; }
 
-        [Reactive] public string Amount { get; set; }
+        [Reactive] public partial string Amount { get; set; }
 
-        [Reactive] public string TipAmount { get; set; }
+        [Reactive] public partial string TipAmount { get; set; }
 
-        [Reactive] public string OrderSum { get; set; }
+        [Reactive] public partial string OrderSum { get; set; }
 
         private string _inputValue { get; set; }
 

@@ -1,0 +1,13 @@
+using Plugin.App.Enums;
+
+namespace Plugin.App.Models
+{
+    public class ButtonData
+    {
+        public string Content { get; set; }
+
+        public bool IsClean { get; set; }
+
+        public ButtonType Type { get; set; }
+    }
+}
