@@ -26,7 +26,16 @@ namespace Resto.Front.Api
 
         public CultureInfo UICulture { get; set; } = CultureInfo.CurrentCulture;
 
-        public IReadOnlyList<string> Buttons => _buttons.ToList();
+        public IReadOnlyList<string> Buttons
+        {
+            get
+            {
+                lock (_buttons)
+                {
+                    return _buttons.ToList();
+                }
+            }
+        }
 
         public IOrder AddOrder(Guid id, int number, decimal resultSum)
         {
