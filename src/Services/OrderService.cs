@@ -70,6 +70,7 @@ namespace Plugin.App.Services
         private void WriteExternalData()
         {
             var doneList = new List<OrderExternalData>();
+            lock (_orderExternalDataAddList)
             foreach (var data in _orderExternalDataAddList)
             {
                 try
@@ -90,6 +91,7 @@ namespace Plugin.App.Services
                 }
             }
 
+            lock (_orderExternalDataAddList)
             if (doneList.Count > 0)
             {
                 _orderExternalDataAddList.Remove(doneList);
@@ -99,6 +101,7 @@ namespace Plugin.App.Services
         private void RemoveExternalData()
         {
             var doneList = new List<OrderExternalData>();
+            lock (_orderExternalDataRemoveList)
             foreach (var data in _orderExternalDataRemoveList)
             {
                 try
@@ -116,6 +119,7 @@ namespace Plugin.App.Services
                 }
             }
 
+            lock (_orderExternalDataRemoveList)
             if (doneList.Count > 0)
             {
                 _orderExternalDataRemoveList.Remove(doneList);
@@ -132,6 +136,7 @@ namespace Plugin.App.Services
 
         private void AddExternalDataHandler(OrderExternalData data)
         {
+            lock (_orderExternalDataAddList)
             if (!_orderExternalDataAddList.Any(q => q.OrderId.Equals(data.OrderId)))
             {
                 _orderExternalDataAddList.Add(data);
@@ -140,6 +145,7 @@ namespace Plugin.App.Services
 
         private void RemoveExternalDataHandler(OrderExternalData data)
         {
+            lock (_orderExternalDataRemoveList)
             if (!_orderExternalDataRemoveList.Any(q => q.OrderId.Equals(data.OrderId)))
             {
                 _orderExternalDataRemoveList.Add(data);

@@ -36,7 +36,7 @@ namespace Plugin.App.Services
                         payment = q;
                     }
                 });
-                _logger.Information("Add payment type [" + payment.Name + "] to cache");
+                _logger.Information("Add payment type [" + payment?.Name + "] to cache");
 
                 return payment;
             });

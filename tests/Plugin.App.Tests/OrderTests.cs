@@ -85,6 +85,7 @@ namespace Plugin.App.Tests
             // Asked again, the host would give this later match: the cached type is given instead.
             _front.AddPaymentType("Other", GeneralConstantsService.PaymentKey + "2");
             Assert.Same(payment, paymentService.GetPayment(GeneralConstantsService.PaymentKey));
+            Assert.Null(paymentService.GetPayment("unknown"));
         }
     }
 }
