@@ -197,7 +197,7 @@ namespace Plugin.App.Wpf.ViewModels
                 {
                     if (_tipValue > decimal.Zero)
                     {
-                        var status = _tipsService.AddTipsInfo(_order.Id, ((object)_tipValue).ToDecimal(CultureInfo.CurrentCulture));
+                        var status = _tipsService.AddTipsInfo(_order.Id, _tipValue.ToDecimal(CultureInfo.CurrentCulture));
                         if (status)
                         {
                             _dispatcher?.Invoke(Cancel);
