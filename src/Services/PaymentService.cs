@@ -1,6 +1,8 @@
+using System;
 using LazyCache;
 using Plugin.Sdk.Extensions;
 using Resto.Front.Api;
+using Resto.Front.Api.Data.Payments;
 using Serilog;
 using System.Linq;
 
@@ -22,17 +24,17 @@ namespace Plugin.App.Services
             _logger = logger;
         }
 
-        public Resto.Front.Api.Data.Payments.IPaymentType GetPayment(string paymentKey)
+        public IPaymentType GetPayment(string paymentKey)
         {
             return _cache.GetOrAdd(paymentKey, (cacheEntity) =>
             {
-                Resto.Front.Api.Data.Payments.IPaymentType payment = null;
+                IPaymentType payment = null;
                 _operationService.GetPaymentTypes().ToList().ForEach(q =>
                 {
                     var external = _operationService.GetPaymentSystemKey(q);
                     if (external.ToContains(paymentKey))
                     {
-                        cacheEntity.SlidingExpiration = System.TimeSpan.FromDays(1);
+                        cacheEntity.SlidingExpiration = TimeSpan.FromDays(1);
                         payment = q;
                     }
                 });
